@@ -1,0 +1,4 @@
+namespace CoIP
+{
+    public delegate void Connect_CompleteEventHandler(PlayerDescription playerInfo);
+}

@@ -1,0 +1,4 @@
+namespace CoIP
+{
+    public delegate void Message_ReceivedEventHandler(PlayerDescription playerInfo, string message);
+}

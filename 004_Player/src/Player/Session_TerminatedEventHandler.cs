@@ -1,0 +1,4 @@
+namespace CoIP
+{
+    public delegate void Session_TerminatedEventHandler();
+}

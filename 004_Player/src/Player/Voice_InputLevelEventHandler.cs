@@ -1,0 +1,4 @@
+namespace CoIP
+{
+    public delegate void Voice_InputLevelEventHandler(int volumeLevel);
+}
