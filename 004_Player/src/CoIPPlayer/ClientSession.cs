@@ -205,7 +205,7 @@ namespace CoIP
 				return;
 
 			UnicodeMessage msg = new UnicodeMessage(message, new PlayerDescription(LocalPlayerID, LocalPlayerName, false, false));
-			MessageEnvelope envmsg = new MessageEnvelope(EnvelopeType.Unicode, msg);
+			MessageEnvelope envmsg = new MessageEnvelope(EnvelopeType.Text, msg);
 			try
 			{
 				Session.Send(envmsg.GetPacket(), 0, SendFlags.Guaranteed | SendFlags.Coalesce);
@@ -564,12 +564,12 @@ namespace CoIP
 
 			switch(msg.DataType)
 			{
-			case EnvelopeType.Unicode:
+			case EnvelopeType.Text:
 				UnicodeMessage uni = (UnicodeMessage)msg.Data;
 				ClientForm.BeginInvoke(Message_Received, new Object[] { uni.Player, uni.Message });
 				break;
 
-			case EnvelopeType.PlayerDescriptionCollection:
+			case EnvelopeType.PlayerList:
 				PlayerDescription[] playerList = (PlayerDescription[])msg.Data;
 				foreach(PlayerDescription player in playerList)
 				{
@@ -579,7 +579,7 @@ namespace CoIP
 				}
 				break;
 
-			case EnvelopeType.PlayerDescription:
+			case EnvelopeType.PlayerCreated:
 				PlayerDescription desc = (PlayerDescription)msg.Data;
 				if(	desc.ID == LocalPlayerID )
 				{
@@ -588,7 +588,7 @@ namespace CoIP
 				ClientForm.BeginInvoke(Voice_PlayerCreated, new Object[] { desc });
 				break;
 				
-			case EnvelopeType.PlayerDescriptionDeleted:
+			case EnvelopeType.PlayerDeleted:
 				ClientForm.BeginInvoke(Voice_PlayerDeleted, new Object[] { (PlayerDescription)msg.Data });
 				break;
 			}

@@ -213,7 +213,6 @@ namespace CoIP.View
 			// 
 			// joinButton
 			// 
-			this.joinButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.joinButton.Enabled = false;
 			this.joinButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.joinButton.Location = new System.Drawing.Point(24, 216);
@@ -388,6 +387,7 @@ namespace CoIP.View
 				Canceled = false;
 
 				SaveSetting();
+				DialogResult = DialogResult.OK;
 			}
 			catch (Microsoft.DirectX.DirectPlay.InvalidHostAddressException)
 			{

@@ -1133,6 +1133,10 @@ namespace CoIP.View
 			topologyCombo_SelectedIndexChanged(null,null);
 			bufferQualityUpDown_ValueChanged(null,null);
 			bufferOptimizeUpDown_ValueChanged(null,null);
+			if(0<this.maxPlayerUpDown.Value)
+			{
+				this.CoIPSession.MaxPlayer=(int)this.maxPlayerUpDown.Value;
+			}
 
 			//ログファイルを準備する
 			if(0!=logfilePathTextBox.TextLength)
@@ -1801,7 +1805,7 @@ namespace CoIP.View
 
 			try
 			{
-				settings=settings.Load();
+				settings.Load();
 			}
 			catch(System.IO.FileNotFoundException)
 			{

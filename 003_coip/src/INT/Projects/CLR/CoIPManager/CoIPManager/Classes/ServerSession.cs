@@ -309,7 +309,7 @@ namespace CoIP
 			}
 
 			UnicodeMessage msg = new UnicodeMessage( message, playerInfo );
-			MessageEnvelope send = new MessageEnvelope( EnvelopeType.Message, msg );
+			MessageEnvelope send = new MessageEnvelope( EnvelopeType.Text, msg );
 
 			try
 			{
@@ -567,7 +567,7 @@ namespace CoIP
 				SessionPlayers.Add( PlayerDescription );
 			}
 			ManagerView.BeginInvoke( Player_Created, new object[]{PlayerDescription} );
-			MessageEnvelope msg = new MessageEnvelope(EnvelopeType.NewPlayer, PlayerDescription);
+			MessageEnvelope msg = new MessageEnvelope(EnvelopeType.PlayerCreated, PlayerDescription);
 			this.SendTo(msg);
 		}
 
@@ -580,14 +580,21 @@ namespace CoIP
 
 			lock( SessionPlayers.SyncRoot )
 			{
-				SessionPlayers.Remove( PlayerDescription );
+				for( int i = 0; i < SessionPlayers.Count; i++ )
+				{
+					if ( ((PlayerDescription)SessionPlayers[i]).ID == PlayerDescription.ID )
+					{
+						SessionPlayers.RemoveAt( i );
+						break;
+					}
+				}
 			}
 			ManagerView.BeginInvoke( Player_Destroyed, new object[]{PlayerDescription} );
 			if ( !PlayerDescription.Host )
 			{
 				try
 				{
-					MessageEnvelope msg = new MessageEnvelope(EnvelopeType.PlayerLeft, PlayerDescription);
+					MessageEnvelope msg = new MessageEnvelope(EnvelopeType.PlayerDeleted, PlayerDescription);
 					this.SendTo(msg);
 				}
 				catch
@@ -602,7 +609,7 @@ namespace CoIP
 		{
 			PlayerDescription	PlayerDescription = SetPlayerDescription( e.Message.SenderID );
 			MessageEnvelope		msg = new MessageEnvelope( e.Message.ReceiveData );
-			if ( msg.DataType == EnvelopeType.Message )
+			if ( msg.DataType == EnvelopeType.Text )
 			{
 				UnicodeMessage	unicodeMessage = (UnicodeMessage)msg.Data;
 				ManagerView.BeginInvoke( Message_Received, new object[]{PlayerDescription, unicodeMessage.Message} );
