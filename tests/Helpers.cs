@@ -19,14 +19,14 @@ namespace CoIP.Tests
 	/// Base of the tests: keeps the settings and registry values that the programs write in a folder of the
 	/// test run's own, and drives the windows as their user does, pumping their messages on the test's thread.
 	/// </summary>
-	public abstract class WindowTest : IDisposable
+	public abstract class ProgramTest : IDisposable
 	{
 		/// <summary>
 		/// The windows a test opened, disposed after it.
 		/// </summary>
 		protected ArrayList Windows = new ArrayList();
 
-		static WindowTest()
+		static ProgramTest()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "coip-tests-" + Process.GetCurrentProcess().Id);
 			Directory.CreateDirectory(folder);

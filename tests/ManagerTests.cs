@@ -13,7 +13,7 @@ namespace CoIP.Tests
 	/// <summary>
 	/// CoIP Manager's jobs, with stand-in clients joining its session as CoIP Player does.
 	/// </summary>
-	public class ManagerTests : WindowTest
+	public class ManagerTests : ProgramTest
 	{
 		private static string Chat(Manager manager)
 		{
