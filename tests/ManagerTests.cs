@@ -27,6 +27,21 @@ namespace CoIP.Tests
 			Call(manager, "chatInputTextBox_KeyDown", input, new KeyEventArgs(keys));
 		}
 
+		/// <summary>
+		/// Joins Alice with voice, and adds her to the voice users as the Add button does.
+		/// </summary>
+		private static Guest VoiceUser(Manager manager, int port)
+		{
+			ListView players = Field<ListView>(manager, "sessionPlayerListView");
+			Guest alice = new Guest(port, "Alice", null);
+			alice.JoinVoice();
+			Until(() => Names(players).Contains("Alice"));
+			Select(players, "Alice");
+			Call(manager, "voiceActivateButton_Click", null, EventArgs.Empty);
+			Until(() => alice.Recording);
+			return alice;
+		}
+
 		[Fact]
 		public void WindowOpensWithCodecsAndTopologies()
 		{
@@ -138,15 +153,9 @@ namespace CoIP.Tests
 		{
 			int port = FreePort();
 			Manager manager = Host(port, "", 0, "");
-			ListView players = Field<ListView>(manager, "sessionPlayerListView");
 			ListView voice = Field<ListView>(manager, "voicePlayerListView");
-			Guest alice = new Guest(port, "Alice", null);
-			alice.JoinVoice();
-			Until(() => Names(players).Contains("Alice"));
 
-			Select(players, "Alice");
-			Call(manager, "voiceActivateButton_Click", null, EventArgs.Empty);
-			Until(() => alice.Recording);
+			Guest alice = VoiceUser(manager, port);
 			Assert.Contains("Alice", Names(voice));
 			Assert.True(((PlayerDescription[])alice.Of(EnvelopeType.PlayerList).Last().Data).Single(p => p.Name == "Alice").IsVoice);
 
@@ -162,12 +171,7 @@ namespace CoIP.Tests
 			int port = FreePort();
 			Manager manager = Host(port, "", 0, "");
 			ListView players = Field<ListView>(manager, "sessionPlayerListView");
-			Guest alice = new Guest(port, "Alice", null);
-			alice.JoinVoice();
-			Until(() => Names(players).Contains("Alice"));
-			Select(players, "Alice");
-			Call(manager, "voiceActivateButton_Click", null, EventArgs.Empty);
-			Until(() => alice.Recording);
+			Guest alice = VoiceUser(manager, port);
 
 			alice.Client.Dispose();
 			Until(() => !Names(players).Contains("Alice"));

@@ -162,10 +162,14 @@ namespace Microsoft.DirectX.DirectPlay
 		}
 
 		/// <summary>
-		/// Closes the connection; no further event is raised.
+		/// Closes the connection, and releases the voice client that runs over it; no further event is raised.
 		/// </summary>
 		public void Dispose()
 		{
+			if(Voice != null)
+			{
+				Voice.Dispose();
+			}
 			if(connection != null)
 			{
 				events.Stop();

@@ -230,10 +230,10 @@ namespace Microsoft.DirectX.DirectPlay
 		{
 			while(true)
 			{
-				Connection connection;
+				TcpClient tcp;
 				try
 				{
-					connection = new Connection(listener.AcceptTcpClient());
+					tcp = listener.AcceptTcpClient();
 				}
 				catch(SocketException)
 				{
@@ -243,11 +243,12 @@ namespace Microsoft.DirectX.DirectPlay
 				{
 					return;
 				}
+				Connection connection = new Connection(tcp);
 				lock(connections)
 				{
 					if(disposed)
 					{
-						connection.Close();
+						tcp.Close();
 						return;
 					}
 					connections.Add(connection);

@@ -203,6 +203,7 @@ namespace Microsoft.DirectX.DirectPlay
 					FrameKind kind = (FrameKind)frame.Read(typeof(FrameKind));
 					queue.Post(delegate { received(this, kind, frame); });
 				}
+				tcp.Close();
 				queue.Post(delegate { ended(this); });
 			});
 			thread.IsBackground = true;
@@ -233,7 +234,7 @@ namespace Microsoft.DirectX.DirectPlay
 		}
 
 		/// <summary>
-		/// Closes the connection; its reading thread then posts its end.
+		/// Shuts the connection down; its reading thread then closes the socket and posts its end.
 		/// </summary>
 		public void Close()
 		{
@@ -247,7 +248,6 @@ namespace Microsoft.DirectX.DirectPlay
 			catch(ObjectDisposedException)
 			{
 			}
-			tcp.Close();
 		}
 
 		/// <summary>
