@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -26,12 +25,17 @@ namespace CoIP.Tests
 		/// </summary>
 		protected ArrayList Windows = new ArrayList();
 
+		/// <summary>
+		/// The test run's own folder, removed after the run.
+		/// </summary>
+		protected static readonly string Folder = Path.Combine(Path.GetTempPath(), "coip-tests-" + Guid.NewGuid().ToString("N"));
+
 		static ProgramTest()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "coip-tests-" + Process.GetCurrentProcess().Id);
-			Directory.CreateDirectory(folder);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", folder);
+			Directory.CreateDirectory(Folder);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
+			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Folder);
+			AppDomain.CurrentDomain.DomainUnload += delegate { Directory.Delete(Folder, true); };
 		}
 
 		/// <summary>

@@ -127,8 +127,7 @@ namespace CoIP.Tests
 		public void ChatLinesReachEveryPlayerAndTheLog()
 		{
 			int port = FreePort();
-			string log = Path.Combine(Path.GetTempPath(), "coip-" + port + ".log");
-			Manager manager = Host(port, "", 0, log);
+			Manager manager = Host(port, "", 0, Path.Combine(Folder, "{SessionName}.log"));
 			Guest alice = new Guest(port, "Alice", null);
 			Guest bob = new Guest(port, "Bob", null);
 
@@ -140,7 +139,7 @@ namespace CoIP.Tests
 			Press(manager, "hello", Keys.Enter);
 			Until(() => Chat(manager).Contains("Room > hello") && alice.Lines().Contains("Room: hello") && bob.Lines().Contains("Room: hello"));
 
-			using(StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Unicode))
+			using(StreamReader reader = new StreamReader(new FileStream(Path.Combine(Folder, "Room.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Unicode))
 			{
 				string text = reader.ReadToEnd();
 				Assert.Contains("Alice : hi", text);
