@@ -188,9 +188,18 @@ namespace Microsoft.DirectX.DirectPlay
 				while(true)
 				{
 					NetworkPacket frame;
+					FrameKind kind;
 					try
 					{
-						frame = new NetworkPacket(reader.ReadBytes(reader.ReadInt32()));
+						int length = reader.ReadInt32();
+						byte[] bytes = reader.ReadBytes(length);
+						if(bytes.Length < length)
+						{
+							// The connection ended inside the frame.
+							break;
+						}
+						frame = new NetworkPacket(bytes);
+						kind = (FrameKind)frame.Read(typeof(FrameKind));
 					}
 					catch(IOException)
 					{
@@ -200,7 +209,6 @@ namespace Microsoft.DirectX.DirectPlay
 					{
 						break;
 					}
-					FrameKind kind = (FrameKind)frame.Read(typeof(FrameKind));
 					queue.Post(delegate { received(this, kind, frame); });
 				}
 				tcp.Close();
@@ -234,19 +242,23 @@ namespace Microsoft.DirectX.DirectPlay
 		}
 
 		/// <summary>
-		/// Shuts the connection down; its reading thread then closes the socket and posts its end.
+		/// Shuts the connection down after the frame being written, if any; its reading thread then closes
+		/// the socket and posts its end.
 		/// </summary>
 		public void Close()
 		{
-			try
+			lock(this)
 			{
-				tcp.Client.Shutdown(SocketShutdown.Both);
-			}
-			catch(SocketException)
-			{
-			}
-			catch(ObjectDisposedException)
-			{
+				try
+				{
+					tcp.Client.Shutdown(SocketShutdown.Both);
+				}
+				catch(SocketException)
+				{
+				}
+				catch(ObjectDisposedException)
+				{
+				}
 			}
 		}
 
