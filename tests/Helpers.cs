@@ -48,12 +48,18 @@ namespace CoIP.Tests
 			return window;
 		}
 
+		/// <summary>
+		/// Disposes the test's windows, and finalizes the drawing objects they leave while GDI+ is still up
+		/// rather than when the test process exits.
+		/// </summary>
 		public void Dispose()
 		{
 			foreach(Form window in Windows)
 			{
 				window.Dispose();
 			}
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 		}
 
 		/// <summary>
