@@ -122,13 +122,7 @@ namespace Microsoft.DirectX.DirectPlay
 			NetworkPacket frame = Connection.Frame(FrameKind.Data);
 			frame.Write(hostID);
 			frame.Write(data);
-			foreach(Connection connection in Players())
-			{
-				if(playerID == 0 || playerID == connection.PlayerID)
-				{
-					connection.Write(frame);
-				}
-			}
+			Write(playerID, frame);
 			if(playerID == hostID || (playerID == 0 && (flags & SendFlags.NoLoopback) == 0))
 			{
 				events.Post(delegate { OnReceive(hostID, data); });
@@ -210,13 +204,13 @@ namespace Microsoft.DirectX.DirectPlay
 		}
 
 		/// <summary>
-		/// Sends a frame to one client.
+		/// Sends a frame to one client, or to every client with ID 0.
 		/// </summary>
 		internal void Write(int playerID, NetworkPacket frame)
 		{
 			foreach(Connection connection in Players())
 			{
-				if(connection.PlayerID == playerID)
+				if(playerID == 0 || playerID == connection.PlayerID)
 				{
 					connection.Write(frame);
 				}
