@@ -201,15 +201,19 @@ namespace CoIP.Tests
 		{
 			int port = FreePort();
 			Manager manager = Host(port, "", 0, "");
-			Guest alice = new Guest(port, "Alice", null);
+			ListView voice = Field<ListView>(manager, "voicePlayerListView");
+			Guest alice = VoiceUser(manager, port);
 
 			Call(manager, "SessionClose", true);
 			Until(() => alice.Terminated && Chat(manager).Contains("[Room] closed."));
 			Assert.True(Field<Button>(manager, "startButton").Visible);
+			Until(() => voice.Items.Count == 0);
+			Assert.Equal(2, voice.Columns.Count);
 
 			Call(manager, "SessionStart");
 			Until(() => Chat(manager).Contains("[Room] started."));
-			new Guest(port, "Bob", null);
+			VoiceUser(manager, port);
+			Assert.Equal(new[] { "Alice" }, Names(voice));
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 		/// <summary>A client left the voice session.</summary>
 		public event VoicePlayerDeletedEventHandler PlayerDeleted;
 
-		/// <summary>The DirectPlay server was disposed while the session ran.</summary>
+		/// <summary>The session was stopped, or its DirectPlay server was disposed while it ran.</summary>
 		public event SessionLostEventHandler SessionLost;
 
 		/// <summary>
@@ -99,11 +99,10 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 		}
 
 		/// <summary>
-		/// Stops the session; each client loses it.
+		/// Stops the session; each client and the host lose it.
 		/// </summary>
 		public void StopSession(StopSessionFlags flags)
 		{
-			description = null;
 			lock(players)
 			{
 				foreach(int playerID in players)
@@ -112,6 +111,7 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 				}
 				players.Clear();
 			}
+			Lost();
 		}
 
 		/// <summary>
@@ -173,7 +173,7 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 		}
 
 		/// <summary>
-		/// Loses the running session when its DirectPlay server is disposed.
+		/// Loses the running session when it is stopped or its DirectPlay server is disposed.
 		/// </summary>
 		internal void Lost()
 		{

@@ -199,7 +199,7 @@ namespace CoIP.View
 
 		private void CoIPSession_Voice_SessionLost()
 		{
-			voicePlayerListView.Clear();
+			voicePlayerListView.Items.Clear();
 		}
 
 		private void CoIPSession_Session_Terminated()
