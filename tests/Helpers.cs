@@ -35,7 +35,7 @@ namespace CoIP.Tests
 			Directory.CreateDirectory(Folder);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
 			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Folder);
-			AppDomain.CurrentDomain.DomainUnload += delegate { Directory.Delete(Folder, true); };
+			AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(Folder, true); };
 		}
 
 		/// <summary>
