@@ -110,8 +110,8 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 					server.Write(playerID, Connection.Frame(FrameKind.VoiceLost));
 				}
 				players.Clear();
+				Lost();
 			}
-			Lost();
 		}
 
 		/// <summary>
