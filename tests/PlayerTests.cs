@@ -96,7 +96,8 @@ namespace CoIP.Tests
 			Until(() => Chat(player, "chatText").Contains("Room > hello") && Chat(manager, "chatMessageTextBox").Contains("Alice : hi"));
 
 			bob.Client.Dispose();
-			Until(() => !Names(players).Contains("Bob"));
+			Until(() => !Names(players).Contains("Bob") && Status(player) == "1 ユーザが接続中");
+			Assert.Equal("再生中", Field<Label>(player, "voiceStatusLabel").Text);
 		}
 
 		[Fact]

@@ -3,7 +3,7 @@
  * PlaySound plays nothing and reports success. Built into libwinmm.so beside
  * CoIPManager.exe and CoIPPlayer.exe, where Mono finds it for [DllImport("winmm.dll")].
  */
-long PlaySound(const char *name, void *module, unsigned long flags)
+int PlaySound(const char *name, void *module, unsigned int flags)
 {
 	return 1;
 }

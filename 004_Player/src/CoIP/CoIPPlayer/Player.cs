@@ -20,11 +20,11 @@ namespace CoIP.View
 		private const string ErrorSoundFile = "Windows XP Critical Stop.wav";
 
 		// サウンドフラグ
-		private const ulong SND_ASYNC = 0x0001;
+		private const uint SND_ASYNC = 0x0001;
 
 		// Win32API's "PlaySound"
 		[DllImport("winmm.dll")]
-		private static extern long PlaySound(string lpszName, IntPtr hModule, ulong dwFlags);
+		private static extern bool PlaySound(string lpszName, IntPtr hModule, uint dwFlags);
 
 		#endregion
 
@@ -1079,7 +1079,7 @@ namespace CoIP.View
 			this.Text = PlayerName;
 
 			// その旨アナウンス
-			PlaySound ( NotifySoundFile, IntPtr.Zero, 0UL );
+			PlaySound ( NotifySoundFile, IntPtr.Zero, 0U );
 
 			// ステータスバーに状態を表示する
 			statusBar.Text = "接続していません";
@@ -1156,6 +1156,8 @@ namespace CoIP.View
 				if ( arrearPlayer.SubItems[1].Text == playerInfo.ID.ToString () )
 				{
 					arrearPlayer.Remove ();
+					statusBar.Text = String.Format ( "{0} ユーザが接続中", playerListView.Items.Count );
+					PlaySound ( BalloonSoundFile, IntPtr.Zero, SND_ASYNC );
 					return;
 				}
 			}

@@ -17,8 +17,8 @@ namespace CoIP.View
 	public class Manager : System.Windows.Forms.Form
 	{
 		[DllImport("winmm.dll", CharSet=CharSet.Ansi)] 
-		static extern long PlaySound(string lpszName, IntPtr hModule, ulong dwFlags); 
-		private const ulong SND_ASYNC=1; 
+		static extern bool PlaySound(string lpszName, IntPtr hModule, uint dwFlags); 
+		private const uint SND_ASYNC=1; 
 		private const string BalloonSoundFile="Windows XP Balloon.wav";
 		private const string NotifySoundFile="Windows XP Notify.wav";
 		private const string ErrorSoundFile="Windows XP Error.wav";
@@ -1459,6 +1459,10 @@ namespace CoIP.View
 			try
 			{
 				Uri uri=new Uri(e.LinkText);
+				if(uri.Scheme!=Uri.UriSchemeHttp && uri.Scheme!=Uri.UriSchemeHttps && uri.Scheme!=Uri.UriSchemeFtp && uri.Scheme!=Uri.UriSchemeMailto)
+				{
+					throw new ArgumentException(e.LinkText);
+				}
 				Process.Start(uri.AbsoluteUri);
 			}
 			catch
