@@ -3,7 +3,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Microsoft.DirectX.DirectPlay;
-using DPVoice = Microsoft.DirectX.DirectPlay.Voice;
 using Voice = Microsoft.DirectX.DirectPlay.Voice;
 
 namespace CoIP
@@ -111,7 +110,7 @@ namespace CoIP
 		/// <summary>
 		/// Voice Seession
 		/// </summary>
-		DPVoice.Server	VoiceSession = null;
+		Voice.Server	VoiceSession = null;
 
 		/// <summary>
 		/// Session collection
@@ -129,7 +128,7 @@ namespace CoIP
 		public static Voice.CompressionInformation[] GetCompressionInformations()
 		{
 			Peer									objSession = new Peer();
-			Microsoft.DirectX.DirectPlay.Voice.Server	objVoiceSession = new Voice.Server( objSession );
+			Voice.Server							objVoiceSession = new Voice.Server( objSession );
 			Voice.CompressionInformation[]			retValue = null;
 
 			retValue = objVoiceSession.CompressionTypes;
@@ -171,8 +170,8 @@ namespace CoIP
 			}
 
 			//set server target
-			PlayerInformation PlayerDescription = new PlayerInformation();
-			PlayerDescription.Name = this.SessionName;
+			PlayerInformation ServerInformation = new PlayerInformation();
+			ServerInformation.Name = this.SessionName;
 
 			//create session
 			Session = new Server( InitializeFlags.HintLanSession );
@@ -182,7 +181,7 @@ namespace CoIP
 			Session.Disposing += new EventHandler( Session_Disposing );
 
 			//set the info of server target
-			Session.SetServerInformation( PlayerDescription, SyncFlags.ServerInformation );
+			Session.SetServerInformation( ServerInformation, SyncFlags.ServerInformation );
 
 			//start session
 			try
@@ -200,10 +199,10 @@ namespace CoIP
 			Voice.SessionDescription objDescription = new Voice.SessionDescription();
 			objDescription.GuidCompressionType = VoiceCompression;
 			objDescription.SessionType = SessionType;
-			if ( SessionType == DPVoice.SessionType.Mixing )
+			if ( SessionType == Voice.SessionType.Mixing )
 			{
-				objDescription.BufferAggressiveness = (Microsoft.DirectX.DirectPlay.Voice.BufferAggressiveness)BufferAggressiveness;
-				objDescription.BufferQuality = (Microsoft.DirectX.DirectPlay.Voice.BufferQuality)BufferQuality;
+				objDescription.BufferAggressiveness = (Voice.BufferAggressiveness)BufferAggressiveness;
+				objDescription.BufferQuality = (Voice.BufferQuality)BufferQuality;
 			}
 			else
 			{
