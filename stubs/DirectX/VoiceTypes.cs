@@ -82,8 +82,6 @@ namespace Microsoft.DirectX.DirectPlay.Voice
 	{
 		/// <summary>The server mixes the voices into one stream.</summary>
 		Mixing = 1,
-		/// <summary>The same as Mixing.</summary>
-		MixingServer = Mixing,
 		/// <summary>The server forwards each voice as it is.</summary>
 		ForwardingServer = 2,
 	}

@@ -152,7 +152,7 @@ namespace CoIP
 			this.bufferQuality = 0;
 			this.bufferAggressiveness = 0;
 			this.audioCodec = "MS-ADPCM";
-			this.sessionType = SessionType.MixingServer;
+			this.sessionType = SessionType.Mixing;
 		}
 
 		/// <summary>

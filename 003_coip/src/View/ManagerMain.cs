@@ -1309,7 +1309,7 @@ namespace CoIP.View
 			switch(this.topologyCombo.SelectedIndex)
 			{
 				case 0:
-					this.CoIPSession.SessionType=SessionType.MixingServer;
+					this.CoIPSession.SessionType=SessionType.Mixing;
 					this.bufferQualityLabel.Enabled=true;
 					this.bufferQualityUpDown.Enabled=true;
 					this.bufferOptimizeLabel.Enabled=true;
@@ -1793,7 +1793,7 @@ namespace CoIP.View
 			switch(this.topologyCombo.SelectedIndex)
 			{
 				case 0:
-					settings.SessionType=SessionType.MixingServer;
+					settings.SessionType=SessionType.Mixing;
 					break;
 				case 1:
 					settings.SessionType=SessionType.ForwardingServer;
@@ -1838,7 +1838,7 @@ namespace CoIP.View
 			this.bufferOptimizeUpDown.Value=settings.BufferAggressiveness;
 			switch(settings.SessionType)
 			{
-				case SessionType.MixingServer:
+				case SessionType.Mixing:
 					this.topologyCombo.SelectedIndex=0;
 					break;
 				case SessionType.ForwardingServer:
