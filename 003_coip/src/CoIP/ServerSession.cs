@@ -338,7 +338,7 @@ namespace CoIP
 		/// Destroy Other Player
 		/// </summary>
 		/// <param name="playerID">Target Player ID</param>
-		public void DestoryPlayer( int playerID )
+		public void DestroyPlayer( int playerID )
 		{
 			if ( GetLocalPlayer().ID != playerID )
 			{

@@ -1638,7 +1638,7 @@ namespace CoIP.View
 		{
 			foreach(ListViewItem item in sessionPlayerListView.SelectedItems)
 			{
-				CoIPSession.DestoryPlayer(int.Parse(item.SubItems[1].Text));
+				CoIPSession.DestroyPlayer(int.Parse(item.SubItems[1].Text));
 			}
 		}
 
@@ -1697,7 +1697,7 @@ namespace CoIP.View
 		{
 			foreach(ListViewItem item in voicePlayerListView.SelectedItems)
 			{
-				CoIPSession.DestoryPlayer(int.Parse(item.SubItems[1].Text));
+				CoIPSession.DestroyPlayer(int.Parse(item.SubItems[1].Text));
 			}
 		}
 
