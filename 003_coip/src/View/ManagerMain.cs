@@ -67,7 +67,7 @@ namespace CoIP.View
 		private System.Windows.Forms.MenuItem contextSessionPlayerAddVoice;
 		private System.Windows.Forms.MenuItem contextSessionPlayerLine_0;
 		private System.Windows.Forms.MenuItem contextSessionPlayerAutoAdd;
-		private System.Windows.Forms.MenuItem contextSessionPlayer_1;
+		private System.Windows.Forms.MenuItem contextSessionPlayerLine_1;
 		private System.Windows.Forms.MenuItem contextSessionPlayerAllSelect;
 		private System.Windows.Forms.MenuItem contextSessionPlayerDeletePlayer;
 		private System.Windows.Forms.ContextMenu contextVoicePlayer;
@@ -342,7 +342,7 @@ namespace CoIP.View
 			this.contextSessionPlayerDeletePlayer = new System.Windows.Forms.MenuItem();
 			this.contextSessionPlayerLine_0 = new System.Windows.Forms.MenuItem();
 			this.contextSessionPlayerAutoAdd = new System.Windows.Forms.MenuItem();
-			this.contextSessionPlayer_1 = new System.Windows.Forms.MenuItem();
+			this.contextSessionPlayerLine_1 = new System.Windows.Forms.MenuItem();
 			this.contextSessionPlayerAllSelect = new System.Windows.Forms.MenuItem();
 			this.voiceActivateButton = new System.Windows.Forms.Button();
 			this.voiceDeactivateButton = new System.Windows.Forms.Button();
@@ -565,7 +565,7 @@ namespace CoIP.View
 																								  this.contextSessionPlayerDeletePlayer,
 																								  this.contextSessionPlayerLine_0,
 																								  this.contextSessionPlayerAutoAdd,
-																								  this.contextSessionPlayer_1,
+																								  this.contextSessionPlayerLine_1,
 																								  this.contextSessionPlayerAllSelect});
 			this.contextSessionPlayer.Popup += new System.EventHandler(this.contextSessionPlayer_Popup);
 			// 
@@ -592,10 +592,10 @@ namespace CoIP.View
 			this.contextSessionPlayerAutoAdd.Text = "すべての参加者をボイス ユーザに自動追加(&L)";
 			this.contextSessionPlayerAutoAdd.Click += new System.EventHandler(this.contextSessionPlayerAutoAdd_Click);
 			// 
-			// contextSessionPlayer_1
+			// contextSessionPlayerLine_1
 			// 
-			this.contextSessionPlayer_1.Index = 4;
-			this.contextSessionPlayer_1.Text = "-";
+			this.contextSessionPlayerLine_1.Index = 4;
+			this.contextSessionPlayerLine_1.Text = "-";
 			// 
 			// contextSessionPlayerAllSelect
 			// 
