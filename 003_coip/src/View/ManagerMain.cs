@@ -115,12 +115,12 @@ namespace CoIP.View
 		{
 			ListViewItem newPlayer=new ListViewItem(playerInfo.Name);
 			newPlayer.SubItems.Add(playerInfo.ID.ToString());
-			ListViewItem registeribleNewPlayer=sessionPlayerListView.Items.Add(newPlayer);
+			sessionPlayerListView.Items.Add(newPlayer);
 
 			if(playerInfo.Host)
 			{
 				// ホストは太字で書く
-				registeribleNewPlayer.Font=new Font(registeribleNewPlayer.Font,FontStyle.Bold);
+				newPlayer.Font=new Font(newPlayer.Font,FontStyle.Bold);
 			}
 
 			UpdateStatusBar();

@@ -1126,14 +1126,14 @@ namespace CoIP.View
 			}
 
 			// プレーヤーを登録する
-			ListViewItem playerListItem_tmp =  playerListView.Items.Add ( newListViewItem );
+			playerListView.Items.Add ( newListViewItem );
 			if ( playerInfo.ID == CoIPClient.LocalPlayerID )
 			{
-				playerListItem_tmp.Font = new Font ( playerListItem_tmp.Font, FontStyle.Bold );
+				newListViewItem.Font = new Font ( newListViewItem.Font, FontStyle.Bold );
 			}
 			if ( playerInfo.IsVoice )
 			{
-				playerListItem_tmp.BackColor = Color.FromKnownColor ( System.Drawing.KnownColor.MistyRose );
+				newListViewItem.BackColor = Color.FromKnownColor ( System.Drawing.KnownColor.MistyRose );
 			}
 
 			voiceStatusLabel.Enabled = true;
