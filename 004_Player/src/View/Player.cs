@@ -1151,11 +1151,11 @@ namespace CoIP.View
 		private void CoIPClient_Voice_PlayerDeleted ( PlayerDescription playerInfo )
 		{
 			// プレーヤ一覧からキャラクターを削除
-			foreach ( ListViewItem arrearPlayer in playerListView.Items )
+			foreach ( ListViewItem playerListItem in playerListView.Items )
 			{
-				if ( arrearPlayer.SubItems[1].Text == playerInfo.ID.ToString () )
+				if ( playerListItem.SubItems[1].Text == playerInfo.ID.ToString () )
 				{
-					arrearPlayer.Remove ();
+					playerListItem.Remove ();
 					statusBar.Text = String.Format ( "{0} ユーザが接続中", playerListView.Items.Count );
 					PlaySound ( BalloonSoundFile, IntPtr.Zero, SND_ASYNC );
 					return;
