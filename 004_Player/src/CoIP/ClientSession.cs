@@ -517,7 +517,6 @@ namespace CoIP
 
 		private PlayerDescription SetVoiceFlags(int playerID, bool isVoice)
 		{
-			PlayerDescription ret = null;
 			lock(PlayerList.SyncRoot)
 			{
 				foreach(PlayerDescription pl in PlayerList)
@@ -525,8 +524,7 @@ namespace CoIP
 					if(pl.ID == playerID)
 					{
 						pl.IsVoice = isVoice;
-						ret = (PlayerDescription)pl.Clone();
-						return ret;
+						return (PlayerDescription)pl.Clone();
 					}
 				}
 
@@ -535,9 +533,8 @@ namespace CoIP
 				if(playerID == LocalPlayerID)
 					desc.Local = true;
 				PlayerList.Add(desc);
-				ret = (PlayerDescription)desc.Clone();
+				return (PlayerDescription)desc.Clone();
 			}
-			return ret;
 		}
 
 #endregion
@@ -559,7 +556,6 @@ namespace CoIP
 
 		private void Session_Received(object sender, ReceiveEventArgs e)
 		{
-			PlayerDescription pl = GetPlayerInformation(e.Message.SenderID);
 			MessageEnvelope msg = new MessageEnvelope(e.Message.ReceiveData);
 
 			switch(msg.DataType)
@@ -589,7 +585,7 @@ namespace CoIP
 				break;
 				
 			case EnvelopeType.PlayerDeleted:
-				ClientForm.BeginInvoke(Voice_PlayerDeleted, new Object[] { (PlayerDescription)msg.Data });
+				ClientForm.BeginInvoke(Voice_PlayerDeleted, new Object[] { msg.Data });
 				break;
 			}
 		}
