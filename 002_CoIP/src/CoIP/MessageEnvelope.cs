@@ -105,7 +105,7 @@ namespace CoIP
 						player.IsVoice = (bool)packet.Read(typeof(bool));
 						list.Add(player);
 					}
-					Data = (PlayerDescription[])list.ToArray(typeof(PlayerDescription));
+					Data = list.ToArray(typeof(PlayerDescription));
 					break;
 			}
 

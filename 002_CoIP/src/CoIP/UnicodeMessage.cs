@@ -64,7 +64,7 @@ namespace CoIP
 		{
 			get
             {
-                return PlayerInfo;;
+                return PlayerInfo;
             }
 			set
 			{

@@ -207,7 +207,7 @@ namespace CoIP.View
 		{
 			get
             {
-                return playerName;;
+                return playerName;
             }
 			set
             {
