@@ -12,6 +12,6 @@ namespace CoIP
 		/// <summary>
 		/// Contains the unique application ID used to identify DirectPlay sessions.
 		/// </summary>
-		public static readonly Guid ID;
+		public static readonly Guid ID = new Guid("a6fa446a-3184-4633-a677-f3d8fe901a64");
 	}
 }

@@ -43,12 +43,14 @@ namespace CoIP.View
 					this.Load(Deserialize(iStream));
 					iStream.Close();
 				}
-
-                store.Close();
 			}
 			catch(DirectoryNotFoundException FNFE)
 			{
 				throw new FileNotFoundException(FNFE.Message, Path.Combine(IsolatedDirectory, IsolatedFile), FNFE);
+			}
+			finally
+			{
+				store.Close();
 			}
 		}
 		
@@ -82,17 +84,25 @@ namespace CoIP.View
 			IsolatedStorageFile store = 
 				IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly 
 				| IsolatedStorageScope.Roaming,null, null);
-			store.CreateDirectory(IsolatedDirectory);
-			
-			IsolatedStorageFileStream iStream = 
-				new IsolatedStorageFileStream(Path.Combine(IsolatedDirectory, IsolatedFile),
+			try
+			{
+				store.CreateDirectory(IsolatedDirectory);
+				
+				using(IsolatedStorageFileStream iStream = 
+					new IsolatedStorageFileStream(Path.Combine(IsolatedDirectory, IsolatedFile),
 														FileMode.Create,
 														FileAccess.Write, 
 														FileShare.Read, 
-														store);
-			Serialize(iStream, this);
-			iStream.Close();
-			store.Close();
+														store))
+				{
+					Serialize(iStream, this);
+					iStream.Close();
+				}
+			}
+			finally
+			{
+				store.Close();
+			}
 		}
 		
 		/// <summary>
@@ -111,12 +121,14 @@ namespace CoIP.View
 				throw new ArgumentNullException();
 			}
 			
-			FileStream fs = new FileStream(path,
+			using(FileStream fs = new FileStream(path,
 											FileMode.Create,
 											FileAccess.Write, 
-											FileShare.Read);
-			Serialize(fs, this);
-			fs.Close();
+											FileShare.Read))
+			{
+				Serialize(fs, this);
+				fs.Close();
+			}
 		}
 
 		/// <summary>
