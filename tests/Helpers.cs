@@ -112,6 +112,14 @@ namespace CoIP.Tests
 		}
 
 		/// <summary>
+		/// Gets the message box that is shown, if any.
+		/// </summary>
+		protected static Form ShownMessage()
+		{
+			return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == "MessageBoxForm");
+		}
+
+		/// <summary>
 		/// Gets a private field, such as a window's control.
 		/// </summary>
 		protected static T Field<T>(object target, string name)

@@ -86,6 +86,38 @@ namespace CoIP.Tests
 		}
 
 		[Fact]
+		public void StartOnAPortInUseSaysWhyAndReadiesTheForm()
+		{
+			int port = FreePort();
+			TcpListener other = TcpListener.Create(port);
+			other.Start();
+			Manager manager = Open(new Manager());
+			Field<TextBox>(manager, "sessionNameTextBox").Text = "Room";
+			Field<NumericUpDown>(manager, "portNumberUpDown").Value = port;
+			Field<TextBox>(manager, "logfilePathTextBox").Text = "";
+			string told = null;
+			Timer answer = new Timer();
+			answer.Interval = 50;
+			answer.Tick += delegate
+			{
+				Form box = ShownMessage();
+				if(box != null)
+				{
+					told = Field<string>(box, "msgbox_text");
+					box.Close();
+				}
+			};
+			answer.Start();
+
+			Call(manager, "SessionStart");
+			answer.Dispose();
+			other.Stop();
+
+			Assert.Contains("セッションを開始できませんでした", told);
+			Until(() => Field<Button>(manager, "startButton").Visible && Field<TextBox>(manager, "sessionNameTextBox").Enabled);
+		}
+
+		[Fact]
 		public void MaxUsersReachesTheSession()
 		{
 			int port = FreePort();
@@ -118,6 +150,13 @@ namespace CoIP.Tests
 			Until(() => Names(players).Contains("Alice"));
 			Assert.True(players.Items.Cast<ListViewItem>().Single(item => item.Text == "Room").Font.Bold);
 			Assert.Contains("0 / 1", Field<StatusBar>(manager, "statusBar").Panels[0].Text);
+			string aliceID = players.Items.Cast<ListViewItem>().Single(item => item.Text == "Alice").SubItems[1].Text;
+
+			Guest namesake = new Guest(port, "Alice", null);
+			Until(() => Names(players).Count(name => name == "Alice") == 2);
+			namesake.Client.Dispose();
+			Until(() => Names(players).Count(name => name == "Alice") == 1);
+			Assert.Equal(aliceID, players.Items.Cast<ListViewItem>().Single(item => item.Text == "Alice").SubItems[1].Text);
 
 			alice.Client.Dispose();
 			Until(() => !Names(players).Contains("Alice"));

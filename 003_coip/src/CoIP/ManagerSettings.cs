@@ -175,10 +175,14 @@ namespace CoIP
 				path,
 				new UTF8Encoding(false));
 			XmlTextReader xtr=new XmlTextReader(sr);
-			ManagerSettings settings=(ManagerSettings)xs.Deserialize(xtr);
-			xtr.Close();
-
-			return settings;
+			try
+			{
+				return (ManagerSettings)xs.Deserialize(xtr);
+			}
+			finally
+			{
+				xtr.Close();
+			}
 		}
 
 		/// <summary>
@@ -206,9 +210,14 @@ namespace CoIP
 			XmlTextWriter xtw=new XmlTextWriter(sw);
 			xtw.Formatting=Formatting.Indented;
 
-			xs.Serialize(xtw, this);
-
-			xtw.Close();
+			try
+			{
+				xs.Serialize(xtw, this);
+			}
+			finally
+			{
+				xtw.Close();
+			}
 		}
 
 		/// <summary>

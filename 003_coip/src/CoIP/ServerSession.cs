@@ -146,7 +146,7 @@ namespace CoIP
 			//destroy old if any.
 			if ( Session != null )
 			{
-				Session.Dispose();
+				Dispose();
 				Session = null;
 			}
 
@@ -163,7 +163,7 @@ namespace CoIP
 			SessionDescription.MaxPlayers = this.MaxPlayer;
 			SessionDescription.SessionName = this.SessionName;
 			SessionDescription.Flags = SessionFlags.ClientServer | SessionFlags.NoDpnServer | SessionFlags.FastSigned;
-			if ( this.Password == null || this.Password != string.Empty )
+			if ( this.Password != null && this.Password != string.Empty )
 			{
 				SessionDescription.Flags |= SessionFlags.RequirePassword;
 				SessionDescription.Password = this.Password;

@@ -133,7 +133,7 @@ namespace CoIP.View
 		{
 			foreach(ListViewItem player in sessionPlayerListView.Items)
 			{
-				if(player.Text==playerInfo.Name)
+				if(player.SubItems[1].Text==playerInfo.ID.ToString())
 				{
 					player.Remove();
 					break;
@@ -1226,9 +1226,10 @@ namespace CoIP.View
 				SaveSetting();
 				this.chatInputTextBox.Focus();
 			}
-			catch
+			catch(Exception ex)
 			{
 				SessionClose(true);
+				MessageBox.Show(string.Format("セッションを開始できませんでした。\n\n{0}",ex.Message),this.Text,MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 
 
