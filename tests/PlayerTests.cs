@@ -78,6 +78,58 @@ namespace CoIP.Tests
 		}
 
 		[Fact]
+		public void RefusedForNoPasswordTheDialogTurnsThePasswordOnAndClosesAtOnce()
+		{
+			int port = FreePort();
+			Host(port, "pw", 0, "");
+			Player player = Open(new Player());
+			Connect dialog = null;
+			bool refused = false, passwordOn = false;
+			int closes = 0;
+			Timer drive = new Timer();
+			drive.Interval = 50;
+			drive.Tick += delegate
+			{
+				Form box = ShownMessage();
+				if(box != null)
+				{
+					refused = Field<string>(box, "msgbox_text") == "セッションに接続するにはパスワードが必要です";
+					box.Close();
+					return;
+				}
+				Connect shown = Application.OpenForms.OfType<Connect>().FirstOrDefault(form => form.Visible);
+				if(shown == null)
+				{
+					return;
+				}
+				if(dialog == null)
+				{
+					dialog = shown;
+					Field<TextBox>(dialog, "playerNameTextBox").Text = "Alice";
+					Field<TextBox>(dialog, "addressTextBox").Text = "127.0.0.1";
+					Field<NumericUpDown>(dialog, "portUpDown").Value = port;
+					Field<RadioButton>(dialog, "passwordNoneRadio").Checked = true;
+					dialog.BeginInvoke(new MethodInvoker(Field<Button>(dialog, "joinButton").PerformClick));
+				}
+				else if(refused)
+				{
+					passwordOn = Field<RadioButton>(dialog, "passwordMoreRadio").Checked && Field<TextBox>(dialog, "passwordTextBox").Enabled;
+					closes++;
+					dialog.Close();
+				}
+			};
+			drive.Start();
+
+			Call(player, "menuFileJoin_Click", null, EventArgs.Empty);
+			drive.Dispose();
+
+			Assert.True(refused);
+			Assert.True(passwordOn);
+			Assert.Equal(1, closes);
+			Assert.Equal("接続していません", Status(player));
+		}
+
+		[Fact]
 		public void ChatAndPlayerListFollowTheSession()
 		{
 			int port = FreePort();

@@ -55,6 +55,8 @@ namespace CoIP
 		{
 			if(Session != null)
 				Close();
+			if(Session != null)
+				return false;
 
 			PlayerList = new ArrayList();
 			Session = new Microsoft.DirectX.DirectPlay.Client(InitializeFlags.None);
@@ -64,6 +66,7 @@ namespace CoIP
 
 			if(!DeviceTest())
 			{
+				Session.Dispose();
 				Session = null;
 				MessageBox.Show(
 					"オーディオ セットアップ ウィザードを完了させてください",
@@ -110,6 +113,7 @@ namespace CoIP
 			}
 			catch(RunSetupException)
 			{
+				VoiceSession.Dispose();
 				VoiceSession = null;
 				Dispose();
 				MessageBox.Show(
@@ -119,6 +123,7 @@ namespace CoIP
 			}
 			catch(CompressionNotSupportedException)
 			{
+				VoiceSession.Dispose();
 				VoiceSession = null;
 				Dispose();
 				MessageBox.Show(
@@ -128,6 +133,7 @@ namespace CoIP
 			}
 			catch(Microsoft.DirectX.DirectPlay.Voice.InvalidDeviceException)
 			{
+				VoiceSession.Dispose();
 				VoiceSession = null;
 				Dispose();
 				MessageBox.Show(
@@ -137,6 +143,7 @@ namespace CoIP
 			}
 			catch(SoundInitializeFailureException)
 			{
+				VoiceSession.Dispose();
 				VoiceSession = null;
 				Dispose();
 				MessageBox.Show(
@@ -146,6 +153,7 @@ namespace CoIP
 			}
 			catch(Microsoft.DirectX.DirectPlay.Voice.IncompatibleVersionException)
 			{
+				VoiceSession.Dispose();
 				VoiceSession = null;
 				Dispose();
 				MessageBox.Show(

@@ -408,6 +408,7 @@ namespace CoIP.View
 					MessageBox.Show("パスワードが正しくありません", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}
 				passwordMoreRadio.Enabled = true;
+				passwordMoreRadio.Checked = true;
 				passwordTextBox.Focus();
 			}
 			catch (Microsoft.DirectX.DirectPlay.SessionFullException)
@@ -422,6 +423,7 @@ namespace CoIP.View
 			}
 			finally
 			{
+				Retry = false;
 				playerNameLabel.Enabled = true;
 				playerNameTextBox.Enabled = true;
 				addressLabel.Enabled = true;
