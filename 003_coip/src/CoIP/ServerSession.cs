@@ -147,7 +147,6 @@ namespace CoIP
 			if ( Session != null )
 			{
 				Dispose();
-				Session = null;
 			}
 
 			SessionPlayers = new ArrayList();
